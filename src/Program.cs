@@ -1,5 +1,5 @@
 /*
- * Starts the wizard: Main applies process-wide visual, text-rendering and DPI settings through
+ * Starts the wizard: Main applies process-wide visual and text-rendering settings through
  * ApplicationConfiguration.Initialize, then runs MainForm's message loop until that form closes.
  */
 using System;
@@ -45,8 +45,5 @@ static class ApplicationConfiguration
 
         // Set text rendering mode
         Application.SetCompatibleTextRenderingDefault(false);
-
-        // Enable high DPI support
-        Application.SetHighDpiMode(HighDpiMode.SystemAware);
     }
 }

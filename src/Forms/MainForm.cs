@@ -230,7 +230,6 @@ namespace DeployForge.Forms
             using var folderBrowserDialog = new FolderBrowserDialog
             {
                 Description = "Select Output Folder for .intunewin Package",
-                UseDescriptionForTitle = true,
                 ShowNewFolderButton = true
             };
 

@@ -429,7 +429,7 @@ public class TextExporter : IConfigurationExporter
     /// <summary>
     /// Sanitizes a filename by removing invalid characters
     /// </summary>
-    private string SanitizeFileName(string fileName)
+    internal static string SanitizeFileName(string fileName)
     {
         // This is the current platform's set of invalid file-name characters; on Windows it
         // includes characters such as : / \ * ? and the double quote.
