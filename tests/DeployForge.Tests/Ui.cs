@@ -85,9 +85,10 @@ internal static class Ui
 
     /// <summary>
     /// Runs the action while every form that opens on top of the known ones is handed to answer,
-    /// once; returns the captions of those forms in the order they opened
+    /// once, until at least the given number of them opened; returns their captions in the order
+    /// they opened
     /// </summary>
-    public static List<string> Answering(Action<Form> answer, Action action)
+    public static List<string> Answering(Action<Form> answer, Action action, int dialogs = 0)
     {
         var known = new HashSet<Form>(Application.OpenForms.Cast<Form>());
         var captions = new List<string>();
@@ -103,6 +104,7 @@ internal static class Ui
         };
         timer.Start();
         action();
+        WaitFor(() => captions.Count >= dialogs);
         timer.Stop();
         return captions;
     }
