@@ -128,40 +128,34 @@ public class MainFormTests
     [Fact]
     public void ConfigureToolPath_IsUsedForPackagingAndSelfTest()
     {
-        var config = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "DeployForge", "config.txt");
-        var saved = File.Exists(config) ? File.ReadAllText(config) : null;
+        using var config = new SavedToolPath();
         var tool = Path.Combine(Installers.TempFolder(), "IntuneWinAppUtil.exe");
         File.Copy(Path.Combine(AppContext.BaseDirectory, "Tools", "IntuneWinAppUtil.exe"), tool);
-        try
+        Ui.Run(() =>
         {
-            Ui.Run(() =>
+            using var window = new MainWindow();
+            window.Click("configureIntuneWinAppUtilPathToolStripMenuItem_Click", f =>
             {
-                using var window = new MainWindow();
-                window.Click("configureIntuneWinAppUtilPathToolStripMenuItem_Click", f =>
-                {
-                    if (f.Text == "Select IntuneWinAppUtil.exe") Ui.AnswerFile(f, tool); else Ui.Close(f);
-                });
-                Assert.Equal(tool, File.ReadAllText(config));
-
-                window.PickInstaller(Installers.Msi);
-                window.Type("txtOutputFolder", Installers.TempFolder());
-                window.Click("btnCreatePackage_Click");
-                Assert.Contains($"Running: {tool}", window.Text("txtLogs"));
-
-                var report = "";
-                window.Click("runSelfTestToolStripMenuItem_Click", f => { report = Ui.MessageText(f); Ui.Close(f); });
-                Assert.Contains($"Path: {tool}", report);
+                if (f.Text == "Select IntuneWinAppUtil.exe") Ui.AnswerFile(f, tool); else Ui.Close(f);
             });
-        }
-        finally
-        {
-            if (saved == null) File.Delete(config); else File.WriteAllText(config, saved);
-        }
+            Assert.Equal(tool, File.ReadAllText(SavedToolPath.File));
+
+            window.PickInstaller(Installers.Msi);
+            window.Type("txtOutputFolder", Installers.TempFolder());
+            window.Click("btnCreatePackage_Click");
+            Assert.Contains($"Running: {tool}", window.Text("txtLogs"));
+
+            var report = "";
+            window.Click("runSelfTestToolStripMenuItem_Click", f => { report = Ui.MessageText(f); Ui.Close(f); });
+            Assert.Contains($"Path: {tool}", report);
+        });
     }
 
     [Fact]
     public void SelfTest_ReportsChecks_AndOffersThePathDialogWhenTheToolIsMissing()
     {
+        using var config = new SavedToolPath();
+        File.Delete(SavedToolPath.File);
         Ui.Run(() =>
         {
             using var window = new MainWindow();
@@ -184,6 +178,21 @@ public class MainFormTests
                 File.Move(bundled + ".away", bundled);
             }
         });
+    }
+}
+
+/// <summary>
+/// Keeps the user's saved tool path (File > Configure writes it) and puts it back at the end
+/// </summary>
+internal sealed class SavedToolPath : IDisposable
+{
+    public static readonly string File = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "DeployForge", "config.txt");
+
+    private readonly string? _saved = System.IO.File.Exists(File) ? System.IO.File.ReadAllText(File) : null;
+
+    public void Dispose()
+    {
+        if (_saved == null) System.IO.File.Delete(File); else System.IO.File.WriteAllText(File, _saved);
     }
 }
 
