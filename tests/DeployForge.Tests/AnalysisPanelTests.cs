@@ -93,6 +93,8 @@ public class AnalysisPanelTests
             using var panel = new AnalysisPanelForm(Nsis.Value);
             var captions = Click(panel, "btnExportIntuneConfig_Click", dialogs: 2);
             Assert.Equal(new[] { "Export Intune Configuration", "Export Complete" }, captions);
+            var end = DateTime.Now.AddSeconds(2);
+            Assert.Empty(Ui.Answering(f => Ui.Close(f), () => Ui.WaitFor(() => DateTime.Now > end)));
         });
         var files = Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(f => f);
         Assert.Equal(new[] { "SampleSetup.graph.json", "SampleSetup.html", "SampleSetup.json", "SampleSetup.md", "SampleSetup.txt" }, files);
