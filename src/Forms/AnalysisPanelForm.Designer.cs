@@ -417,8 +417,8 @@ partial class AnalysisPanelForm
         this.txtSummary.TabIndex = 0;
 
         // tabIntuneDeployment
-        this.tabIntuneDeployment.Controls.Add(this.panelIntuneButtons);
         this.tabIntuneDeployment.Controls.Add(this.txtIntuneDeployment);
+        this.tabIntuneDeployment.Controls.Add(this.panelIntuneButtons);
         this.tabIntuneDeployment.Location = new Point(4, 24);
         this.tabIntuneDeployment.Name = "tabIntuneDeployment";
         this.tabIntuneDeployment.Padding = new Padding(3);

@@ -242,7 +242,8 @@ namespace DeployForge.Forms
 
         /// <summary>
         /// Checks the path, then dispatches on the installer type text set by
-        /// btnBrowseInstaller_Click; a type that is not exactly "MSI" or "EXE" runs no analysis.
+        /// btnBrowseInstaller_Click; a type that is not "MSI" or does not start with "EXE" runs no
+        /// analysis.
         /// </summary>
         private void btnAnalyze_Click(object sender, EventArgs e)
         {
@@ -269,16 +270,16 @@ namespace DeployForge.Forms
             if (installerType == "MSI")
             {
                 AnalyzeMsiInstaller();
+                progressBar.Style = ProgressBarStyle.Continuous;
             }
-            else if (installerType == "EXE")
+            else if (installerType.StartsWith("EXE", StringComparison.Ordinal))
             {
-                // AnalyzeExeInstaller is async void, so this call returns at its first await and
-                // the next line runs while the analysis is still going; that method sets and
-                // resets the progress style itself.
+                // The type also reads "EXE (framework)" once recommendations were applied.
+                // AnalyzeExeInstaller is async void, so this call returns at its first await while
+                // the analysis is still going; that method sets and resets the progress style
+                // itself.
                 AnalyzeExeInstaller();
             }
-
-            progressBar.Style = ProgressBarStyle.Continuous;
         }
 
         /// <summary>
@@ -503,8 +504,8 @@ namespace DeployForge.Forms
             }
             catch (Exception ex)
             {
-                // Reached on any exception from the analyzer, the defaults above or the panel;
-                // reading the file size below needs the installer file to still exist.
+                // Reached on any exception from the analyzer, the defaults above or the panel; the
+                // file size below is 0 when the installer file no longer exists.
                 Logger.Error($"EXE analysis encountered an error: {ex.Message}");
                 Logger.Error($"Stack trace: {ex.StackTrace}");
 
@@ -521,7 +522,7 @@ namespace DeployForge.Forms
                     Company = "Unknown Publisher",
                     ProductVersion = "Unknown",
                     Description = "Analysis incomplete - manual entry required",
-                    FileSize = new FileInfo(txtInstallerPath.Text).Length,
+                    FileSize = File.Exists(txtInstallerPath.Text) ? new FileInfo(txtInstallerPath.Text).Length : 0,
                     Framework = new InstallerFrameworkInfo
                     {
                         Framework = InstallerFramework.Unknown,

@@ -247,12 +247,14 @@ public class DetectionRuleBuilder
             return null;
         }
 
-        // The rule targets the Uninstall key itself, with no subkey, and compares DisplayName with
-        // the untrimmed ProductName. Notes tell the user to find the subkey after installing.
+        // DisplayName lives in an application's own subkey of the Uninstall key, never in that key
+        // itself, so the rule targets the subkey named after ProductName, as many installers name
+        // it, and compares its DisplayName with the untrimmed ProductName. Notes tell the user to
+        // find the subkey after installing when it is named otherwise.
         Utilities.Logger.Info($"TryBuildRegistryDetection - Type: Registry, ProductName: {analysis.ProductName}, Version: {Safe(analysis.ProductVersion, "")}");
 
         // Common uninstall registry path pattern
-        var registryPath = @"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
+        var registryPath = $@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\{analysis.ProductName}";
         
         // Registry detection for applications that write display name and version
         var rule = new DetectionRule

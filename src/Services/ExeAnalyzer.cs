@@ -487,7 +487,7 @@ public class ExeAnalyzer
             // Read PE signature
             stream.Seek(peHeaderOffset, SeekOrigin.Begin);
             // An offset past the end of the file makes the read throw, and a negative offset makes
-            // Seek throw; the catch maps both to Unknown.
+            // Seek throw; the catch maps both to Unknown and passes the error on to step 3.
             var peSignature = reader.ReadUInt32();
             if (peSignature != 0x4550) // "PE\0\0"
             {
@@ -514,6 +514,7 @@ public class ExeAnalyzer
         {
             Logger.Warning($"Could not detect architecture: {ex.Message}");
             result.Architecture = Architecture.Unknown;
+            throw;
         }
     }
 
@@ -536,11 +537,12 @@ public class ExeAnalyzer
                 result.IsSigned = true;
                 result.SignerName = cert2.Subject;
                 result.SignerCertificateThumbprint = cert2.Thumbprint;
-                // IsSigned is already true at this point, so a signed file whose chain fails ends
-                // up signed but not valid. IsSignatureValid only records whether the signer
-                // certificate's chain builds for code signing, and GenerateNotesAndWarnings
+                // IsSigned is already true at this point, so a signed file whose chain fails, or
+                // whose content no longer matches its signature, ends up signed but not valid.
+                // IsSignatureValid records whether the signer certificate's chain builds for code
+                // signing and the file digest matches the signed one, and GenerateNotesAndWarnings
                 // reports that case separately.
-                result.IsSignatureValid = IsSignerChainValid(cert2);
+                result.IsSignatureValid = IsSignerChainValid(cert2) && AuthenticodeSignature.IsFileDigestValid(result.FilePath);
                 
                 if (result.IsSignatureValid)
                 {
@@ -548,7 +550,7 @@ public class ExeAnalyzer
                 }
                 else
                 {
-                    Logger.Warning($"Signer certificate chain could not be validated: {result.SignerName}");
+                    Logger.Warning($"Signature or signer certificate chain could not be validated: {result.SignerName}");
                 }
             }
             else
@@ -654,10 +656,11 @@ public class ExeAnalyzer
             Logger.Info("Confidence boost: Valid product name");
         }
 
-        // Boost confidence if file is signed with a valid certificate chain
+        // Boost confidence if file is signed with a valid signature and certificate chain
         if (result.IsSigned && result.IsSignatureValid)
         {
-            // Requires both flags, so a signed file whose chain did not validate gets no boost.
+            // Requires both flags, so a signed file whose signature or chain did not validate
+            // gets no boost.
             confidenceScores.Add((int)ConfidenceLevel.High);
             Logger.Info("Confidence boost: Digital signature");
         }
@@ -707,13 +710,13 @@ public class ExeAnalyzer
         // Add warnings
         if (!result.IsSigned)
         {
-            // The else-if means an unsigned file and an invalid chain produce separate warnings,
-            // never both together.
+            // The else-if means an unsigned file and an invalid signature produce separate
+            // warnings, never both together.
             result.Warnings.Add("⚠️ File is not digitally signed. Verify publisher authenticity before deployment.");
         }
         else if (!result.IsSignatureValid)
         {
-            result.Warnings.Add("⚠️ Signer certificate could not be validated. Verify publisher authenticity before deployment.");
+            result.Warnings.Add("⚠️ Signature or signer certificate could not be validated. Verify publisher authenticity before deployment.");
         }
 
         // ARM, ARM64 and Unknown architectures add no architecture note.
@@ -807,17 +810,17 @@ public class ExeAnalyzer
                 
                 if (packageInfo != null && !string.IsNullOrWhiteSpace(packageInfo.ProductCode))
                 {
-                    // The fields below are filled only while still blank, so values from the file
-                    // version info take precedence over the MSI's.
+                    // An MSI has no version resource, so step 1 left only its fallback values in
+                    // the fields below; the MSI's own non-blank values replace them.
                     result.MsiProductCode = packageInfo.ProductCode;
                     Logger.Success($"MSI Product Code: {result.MsiProductCode}");
                     
-                    // Update other fields if they weren't set
-                    if (string.IsNullOrWhiteSpace(result.ProductName) && !string.IsNullOrWhiteSpace(packageInfo.PackageName))
+                    // Update other fields from the MSI's properties
+                    if (!string.IsNullOrWhiteSpace(packageInfo.PackageName))
                         result.ProductName = packageInfo.PackageName;
-                    if (string.IsNullOrWhiteSpace(result.ProductVersion) && !string.IsNullOrWhiteSpace(packageInfo.Version))
+                    if (!string.IsNullOrWhiteSpace(packageInfo.Version))
                         result.ProductVersion = packageInfo.Version;
-                    if (string.IsNullOrWhiteSpace(result.Company) && !string.IsNullOrWhiteSpace(packageInfo.Publisher))
+                    if (!string.IsNullOrWhiteSpace(packageInfo.Publisher))
                         result.Company = packageInfo.Publisher;
                 }
             }

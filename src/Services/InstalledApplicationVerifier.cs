@@ -391,9 +391,9 @@ public class InstalledApplicationVerifier
                             using X509Certificate2 signer = new(certificate);
                             details.SignerName = signer.Subject;
                             // SignerName holds the certificate's full subject distinguished name;
-                            // Verify also checks the certificate chain, so a signed file can still
-                            // report an invalid signature.
-                            details.IsSignatureValid = signer.Verify();
+                            // Verify checks the certificate chain and the digest check the file's
+                            // content, so a signed file can still report an invalid signature.
+                            details.IsSignatureValid = signer.Verify() && AuthenticodeSignature.IsFileDigestValid(exePath);
                         }
                     }
                     catch
@@ -580,10 +580,10 @@ public class InstalledApplicationVerifier
             // Add quiet flag if it's an MSI and doesn't already have one
             if (app.IsMsi() && !app.UninstallString.Contains("/qn", StringComparison.OrdinalIgnoreCase))
             {
-                // The swap is case-sensitive and replaces every "/I". "MsiExec.exe /I{code}"
-                // becomes "MsiExec.exe /X{code} /qn", which turns an install or repair call into a
-                // silent removal.
-                return app.UninstallString.Replace("/I", "/X") + " /qn";
+                // The swap ignores case and replaces every "/I". "MsiExec.exe /I{code}" or
+                // "MsiExec.exe /i{code}" becomes "MsiExec.exe /X{code} /qn", which turns an
+                // install or repair call into a silent removal.
+                return app.UninstallString.Replace("/I", "/X", StringComparison.OrdinalIgnoreCase) + " /qn";
             }
 
             // Non-MSI uninstall strings come back unchanged and may still prompt the user.

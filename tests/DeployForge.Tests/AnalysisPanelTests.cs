@@ -33,6 +33,7 @@ public class AnalysisPanelTests
             Assert.Contains("SampleSetup.exe /S", Tab(panel, "txtSummary"));
             Assert.Contains("MICROSOFT INTUNE WIN32 APPLICATION DEPLOYMENT CONFIGURATION", Tab(panel, "txtIntuneDeployment"));
             Assert.Contains("Category:          Productivity", Tab(panel, "txtIntuneDeployment"));
+            Assert.True(Ui.Find<TextBox>(panel, "txtIntuneDeployment").Bottom <= Ui.Find<Panel>(panel, "panelIntuneButtons").Top);
         });
     }
 

@@ -56,6 +56,30 @@ public class AnalyzerTests
         Assert.Equal("1.0.0.0", result.FileVersion);
     }
 
+    [Fact]
+    public void ExeAnalyzer_ValidatesTheSignatureOnlyOfAnUnchangedFile()
+    {
+        using var trust = SignedFiles.Trust();
+        var signed = Task.Run(() => new ExeAnalyzer().AnalyzeAsync(SignedFiles.Signed)).Result;
+        Assert.True(signed.IsSigned);
+        Assert.True(signed.IsSignatureValid);
+
+        var tampered = Task.Run(() => new ExeAnalyzer().AnalyzeAsync(SignedFiles.Tampered)).Result;
+        Assert.True(tampered.IsSigned);
+        Assert.False(tampered.IsSignatureValid);
+        Assert.Contains(tampered.Warnings, w => w.Contains("Signature or signer certificate could not be validated"));
+    }
+
+    [Fact]
+    public void ExeAnalyzer_TakesNameVersionAndPublisherFromAnMsi()
+    {
+        var result = Task.Run(() => new ExeAnalyzer().AnalyzeAsync(Installers.Msi)).Result;
+        Assert.Equal(Installers.MsiProductCode, result.MsiProductCode);
+        Assert.Equal("Sample Tool", result.ProductName);
+        Assert.Equal("2.3.4", result.ProductVersion);
+        Assert.Equal("Contoso Labs", result.Company);
+    }
+
     [Theory]
     [InlineData("Inno Setup Setup Data (6.2.0)", false, InstallerFramework.InnoSetup, ConfidenceLevel.High, "6.2.0")]
     [InlineData("Nullsoft Install System v3.08", true, InstallerFramework.NSIS, ConfidenceLevel.High, "v3.08")]

@@ -15,14 +15,14 @@ internal sealed class InstalledEntry : IDisposable
     public string InstallLocation { get; } = Installers.TempFolder();
     public string KeyPath => $@"{UninstallKey}\{ProductCode}";
 
-    public InstalledEntry(string displayName, string publisher)
+    public InstalledEntry(string displayName, string publisher, string installSwitch = "/I")
     {
         File.Copy(Path.Combine(AppContext.BaseDirectory, "DeployForge.exe"), Path.Combine(InstallLocation, "DeployForge.exe"));
         using var key = Registry.LocalMachine.CreateSubKey(KeyPath)!;
         key.SetValue("DisplayName", displayName);
         key.SetValue("Publisher", publisher);
         key.SetValue("DisplayVersion", "1.0.0");
-        key.SetValue("UninstallString", $"MsiExec.exe /I{ProductCode}");
+        key.SetValue("UninstallString", $"MsiExec.exe {installSwitch}{ProductCode}");
         key.SetValue("InstallLocation", InstallLocation);
     }
 

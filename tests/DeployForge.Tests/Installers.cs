@@ -41,7 +41,10 @@ internal static class Installers
         return folder;
     }
 
-    private static void Run(string folder, string tool, string arguments)
+    /// <summary>
+    /// Runs a tool in the folder and returns its output, failing when it fails
+    /// </summary>
+    public static string Run(string folder, string tool, string arguments)
     {
         using var process = Process.Start(new ProcessStartInfo(tool, arguments)
         {
@@ -53,5 +56,6 @@ internal static class Installers
         var output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
         process.WaitForExit();
         if (process.ExitCode != 0) throw new InvalidOperationException($"{tool} failed: {output}");
+        return output;
     }
 }

@@ -74,7 +74,7 @@ public class MainFormTests
             Assert.Contains("Registry", detection);
             Assert.Equal("SampleSetup.exe /S", window.Text("txtInstallCommand"));
             Assert.Equal("EXE (NSIS (Nullsoft Scriptable Install System))", window.Text("txtInstallerType"));
-            Assert.StartsWith("Registry: ", window.Text("txtDetectionRule"));
+            Assert.Equal(@"Registry: HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall\SampleSetup\DisplayName", window.Text("txtDetectionRule"));
 
             window.PickInstaller(Installers.Nsis);
             window.Type("txtPublisher", "Typed Publisher");

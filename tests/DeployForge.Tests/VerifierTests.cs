@@ -25,6 +25,22 @@ public class VerifierTests
         Assert.Equal(ConfidenceLevel.High, result.OverallConfidence);
     }
 
+    [Fact]
+    public void Verify_ValidatesSignaturesOnlyOfUnchangedExecutables_AndRemovesOnALowerCaseSwitch()
+    {
+        using var trust = SignedFiles.Trust();
+        using var entry = new InstalledEntry("Verify Test App", "Contoso Labs", "/i");
+        File.Copy(SignedFiles.Signed, Path.Combine(entry.InstallLocation, "Signed.exe"));
+        File.Copy(SignedFiles.Tampered, Path.Combine(entry.InstallLocation, "Tampered.exe"));
+        var result = new InstalledApplicationVerifier().VerifyInstallation(new ExeAnalysisResult { MsiProductCode = entry.ProductCode });
+
+        Assert.True(result.EnumeratedExecutables.Single(e => e.FileName == "Signed.exe").IsSignatureValid);
+        var tampered = result.EnumeratedExecutables.Single(e => e.FileName == "Tampered.exe");
+        Assert.True(tampered.IsSigned);
+        Assert.False(tampered.IsSignatureValid);
+        Assert.Equal($"MsiExec.exe /X{entry.ProductCode} /qn", result.VerifiedUninstallCommand);
+    }
+
     [Theory]
     [InlineData(true, "Other", "Nobody", MatchConfidence.Exact)]
     [InlineData(false, "verify test app", "Nobody", MatchConfidence.High)]
