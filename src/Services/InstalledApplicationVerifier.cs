@@ -472,14 +472,14 @@ public class InstalledApplicationVerifier
         }
 
         // Strategy 4: Most recently modified executable
-        ExecutableDetails initiator = executables
+        ExecutableDetails mostRecent = executables
             .OrderByDescending(e => e.LastWriteTime)
             .First();
 
         // Last resort: the executable with the latest LastWriteTime is chosen whatever its name or
         // signature.
-        initiator.IsPrimaryExecutable = true;
-        return initiator;
+        mostRecent.IsPrimaryExecutable = true;
+        return mostRecent;
     }
 
     /// <summary>
